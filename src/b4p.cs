@@ -492,8 +492,7 @@ __main_mnuswitchunits.AddEvents();
 htControls.Add("__main_mnuswitchunits",__main_mnuswitchunits);
 __main_frmlocation = new CEnhancedForm(this);
 __main_frmlocation.name = "__main_frmlocation";
-// The caption of this form differs from the other forms.
-__main_frmlocation.Text = "Mokusei";
+__main_frmlocation.Text = "Keigai";
 __main_frmlocation.BackColor = Color.FromArgb(-16777216);
 __main_frmlocation.graphics.FillRectangle(new SolidBrush(__main_frmlocation.BackColor),0,0,__main_frmlocation.Width,__main_frmlocation.Height);
 		__main_frmlocation.AddEvents();

@@ -182,7 +182,7 @@ namespace Dbasic {
 			Pen o = new Pen(Color.FromArgb(-32768), 2);
 			g.DrawLines(o, new PointF[] {new PointF(45, 40), new PointF(107, 40), new PointF(107, 95), new PointF(169, 95), new PointF(169, 40), new PointF(232, 40)});
 			g.DrawString("1", var__main_font, Brushes.White, 5, 33);
-			g.DrawString(number(1 - var__main_depth), var__main_font, Brushes.White, 5, 88);
+			g.DrawString((1 - var__main_depth).ToString("0.0000", cul), var__main_font, Brushes.White, 5, 88);
 			g.DrawString(__main_min2time(__main_tbltr.Cell("duration", var__main_trrow)), var__main_font, Brushes.White, 125, 98);
 			g.DrawString(__main_tbltr.Cell("name", var__main_trrow), var__main_fontbold, Brushes.White, 45, 22);
 			__main_frmexotransit.Refresh();

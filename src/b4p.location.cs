@@ -47,7 +47,7 @@ namespace Dbasic {
 		public string __main_exitprogram() {
 			__main_saveinifile();
 			__main_ni.Visible = false;
-			Application.Exit();
+			Application.ExitThread();
 			return "";
 		}
 

@@ -22,7 +22,6 @@ namespace Dbasic.EnhancedControls {
 	}
 
 	public class CEnhancedForm : Form {
-		static CEnhancedForm shown;
 		CEnhancedForm previous;
 		b4p b;
 		public string name;
@@ -45,12 +44,15 @@ namespace Dbasic.EnhancedControls {
 		protected override void OnPaintBackground(PaintEventArgs e) {
 			e.Graphics.DrawImage(bitmap, 0, 0);
 		}
+		// Shows this form in place of the form of the program shown before it.
 		public new void Show() {
-			if (shown != null && shown != this) {
-				previous = shown;
-				shown.Hide();
+			foreach (object o in b.htControls.Values) {
+				CEnhancedForm f = o as CEnhancedForm;
+				if (f != null && f != this && f.Visible) {
+					previous = f;
+					f.Hide();
+				}
 			}
-			shown = this;
 			base.Show();
 		}
 		protected override void OnFormClosing(FormClosingEventArgs e) {
@@ -62,10 +64,7 @@ namespace Dbasic.EnhancedControls {
 			e.Cancel = true;
 			Subs.Run(b, name + "_close");
 			Hide();
-			if (previous != null) {
-				shown = previous;
-				previous.Visible = true;
-			}
+			if (previous != null) previous.Visible = true;
 		}
 	}
 

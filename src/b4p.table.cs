@@ -32,12 +32,12 @@ namespace Dbasic {
 		}
 
 		public string __main_setlistcolumns() {
-			__main_lvlist.Columns.Add("Planet", 75);
-			__main_lvlist.Columns.Add("Mass", 40);
-			__main_lvlist.Columns.Add("Period", 45);
-			__main_lvlist.Columns.Add("a", 40);
-			__main_lvlist.Columns.Add("Dist ly", 45);
-			__main_lvlist.Columns.Add("Year", 40);
+			__main_lvlist.Columns.Add("Planet", 64);
+			__main_lvlist.Columns.Add("Mass", 34);
+			__main_lvlist.Columns.Add("Period", 36);
+			__main_lvlist.Columns.Add("a", 34);
+			__main_lvlist.Columns.Add("Dist ly", 36);
+			__main_lvlist.Columns.Add("Year", 32);
 			return "";
 		}
 

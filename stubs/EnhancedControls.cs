@@ -56,7 +56,6 @@ namespace Dbasic.EnhancedControls {
 			base.Show();
 		}
 		protected override void OnFormClosing(FormClosingEventArgs e) {
-			if (e.CloseReason == CloseReason.ApplicationExitCall) return;
 			if (name == "__main_frmexo") {
 				Subs.Run(b, name + "_close");
 				return;

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Globalization;
-using Dbasic.EnhancedControls;
 
 namespace Dbasic {
 	public partial class b4p {
@@ -153,20 +152,21 @@ namespace Dbasic {
 			__main_labgraph.Text = title;
 			__main_labgraph.Invalidate();
 			double min = double.MaxValue, max = double.MinValue;
+			double[] v = new double[__main_tbltr.RowCount];
 			int count = 0;
-			for (int i = 0; i < __main_tbltr.RowCount; i++) {
-				double v = Math.Log10(cellvalue(column, i));
-				if (double.IsNaN(v) || double.IsInfinity(v)) continue;
-				min = Math.Min(min, v);
-				max = Math.Max(max, v);
+			for (int i = 0; i < v.Length; i++) {
+				v[i] = Math.Log10(cellvalue(column, i));
+				if (double.IsInfinity(v[i])) v[i] = double.NaN;
+				if (double.IsNaN(v[i])) continue;
+				min = Math.Min(min, v[i]);
+				max = Math.Max(max, v[i]);
 				count++;
 			}
 			var__main_bins = new int[10];
 			int mine = -1;
-			for (int i = 0; i < __main_tbltr.RowCount; i++) {
-				double v = Math.Log10(cellvalue(column, i));
-				if (double.IsNaN(v) || double.IsInfinity(v)) continue;
-				int bin = max > min ? Math.Min(9, (int)((v - min) / (max - min) * 10)) : 0;
+			for (int i = 0; i < v.Length; i++) {
+				if (double.IsNaN(v[i])) continue;
+				int bin = max > min ? Math.Min(9, (int)((v[i] - min) / (max - min) * 10)) : 0;
 				var__main_bins[bin]++;
 				if (i == var__main_idx) mine = bin;
 			}

@@ -24,8 +24,8 @@ namespace Dbasic {
 		public string __main_generategsky(string a) {
 			int i = var__main_idx;
 			string name = __main_tbltr.Cell("name", i), file = Path.Combine(b4pdir, name + ".kml");
-			double lon = double.Parse(__main_sexagesimal2decimal(__main_tbltr.Cell("ra", i), "h"), cul) - 180;
-			double lat = double.Parse(__main_sexagesimal2decimal(__main_tbltr.Cell("dec", i), "d"), cul);
+			setradec(i);
+			double lon = var__main_ra - 180, lat = var__main_dec;
 			string desc = "Mass " + __main_roundvalue(__main_tbltr.Cell("mass", i)) + " MJ, period " + __main_roundvalue(__main_tbltr.Cell("period", i))
 				+ " d, a " + __main_roundvalue(__main_tbltr.Cell("sma", i)) + " AU, distance " + __main_field2lightyears(__main_tbltr.Cell("dist", i), "1") + " ly";
 			StringBuilder kml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<kml xmlns=\"http://www.opengis.net/kml/2.2\" hint=\"target=sky\">\n<Document>\n");

@@ -40,6 +40,7 @@ namespace Dbasic {
 			string row = var__main_trrow.ToString(cul);
 			__main_caltransitephem(row, jdnow().ToString(cul));
 			__main_caltransitephemlist(row, "10");
+			if (!__main_pantrdata.Visible) __main_buttswapimage_click();
 			return "";
 		}
 

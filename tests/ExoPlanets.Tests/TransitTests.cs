@@ -38,8 +38,20 @@ namespace ExoPlanets.Tests {
 			Bitmap image = Ctl<CEnhancedForm>(b, "frmexotransit").bitmap;
 			Assert.Equal(Color.FromArgb(-32768).ToArgb(), image.GetPixel(60, 40).ToArgb());
 			Assert.Equal(Color.FromArgb(-32768).ToArgb(), image.GetPixel(140, 95).ToArgb());
+			// Another planet chosen while the light curve shows gets its own curve.
+			string corot = Pixels(image);
+			CEnhancedCombo combo = Ctl<CEnhancedCombo>(b, "cmbtransit");
+			combo.SelectedIndex = combo.Items.IndexOf("HD 209458 b");
+			string chosen = Pixels(image);
+			Sub(b, "buttswapimage_click");
+			Assert.Equal(Pixels(image), chosen);
+			Assert.NotEqual(corot, chosen);
 			Sub(b, "butttransitdata_click");
 			Assert.True(panel.Visible);
+		}
+
+		static string Pixels(Bitmap image) {
+			return string.Join(",", Enumerable.Range(0, image.Width * 98).Select(p => image.GetPixel(p % image.Width, 20 + p / image.Width).ToArgb()));
 		}
 
 		[Fact]

@@ -105,8 +105,8 @@ namespace Dbasic {
 			return string.Format("{0}{1:00} {2:00} {3:00}", d < 0 ? "-" : "+", s / 3600, s % 3600 / 60, s % 60);
 		}
 
-		public string __main_sexagesimal2decimal(string a, string b) {
-			string[] p = a.Trim().Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
+		public string __main_sexagesimal2decimal(string text, string unit) {
+			string[] p = text.Trim().Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
 			double v = 0, x;
 			for (int k = 0; k < p.Length; k++) {
 				if (!double.TryParse(p[k], NumberStyles.Float, cul, out x)) return "";
@@ -114,7 +114,7 @@ namespace Dbasic {
 			}
 			if (p.Length == 0) return "";
 			if (p[0].StartsWith("-")) v = -v;
-			return (b == "h" ? v * 15 : v).ToString(cul);
+			return (unit == "h" ? v * 15 : v).ToString(cul);
 		}
 
 		public string __main_buttexograph_click() {

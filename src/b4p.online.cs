@@ -21,7 +21,7 @@ namespace Dbasic {
 		}
 
 		// Writes <planet>.kml for Google Sky: a placemark, or an overlay of the main screen's image.
-		public string __main_generategsky(string a) {
+		public string __main_generategsky(string kind) {
 			int i = var__main_idx;
 			string name = __main_tbltr.Cell("name", i), file = Path.Combine(b4pdir, name + ".kml");
 			setradec(i);
@@ -29,7 +29,7 @@ namespace Dbasic {
 			string desc = "Mass " + __main_roundvalue(__main_tbltr.Cell("mass", i)) + " MJ, period " + __main_roundvalue(__main_tbltr.Cell("period", i))
 				+ " d, a " + __main_roundvalue(__main_tbltr.Cell("sma", i)) + " AU, distance " + __main_field2lightyears(__main_tbltr.Cell("dist", i), "1") + " ly";
 			StringBuilder kml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<kml xmlns=\"http://www.opengis.net/kml/2.2\" hint=\"target=sky\">\n<Document>\n");
-			if (a == "overlay") {
+			if (kind == "overlay") {
 				__main_frmexo.bitmap.Save(Path.Combine(b4pdir, name + ".png"), ImageFormat.Png);
 				kml.Append("<GroundOverlay>\n<name>" + name + "</name>\n<description>" + desc + "</description>\n<Icon><href>" + name + ".png</href></Icon>\n<LatLonBox>\n"
 					+ "<north>" + (lat + 0.5).ToString(cul) + "</north>\n<south>" + (lat - 0.5).ToString(cul) + "</south>\n"
@@ -101,17 +101,17 @@ namespace Dbasic {
 			return text;
 		}
 
-		public string __main_parsexml(string a, string b) {
-			int start = a.IndexOf("<" + b + ">"), end = a.IndexOf("</" + b + ">");
+		public string __main_parsexml(string xml, string tag) {
+			int start = xml.IndexOf("<" + tag + ">"), end = xml.IndexOf("</" + tag + ">");
 			if (start < 0 || end < start) return "";
-			start += b.Length + 2;
-			return a.Substring(start, end - start).Trim();
+			start += tag.Length + 2;
+			return xml.Substring(start, end - start).Trim();
 		}
 
-		public string __main_getimage(string a, string b) {
+		public string __main_getimage(string url, string file) {
 			try {
-				new WebClient().DownloadFile(a, b);
-				return b;
+				new WebClient().DownloadFile(url, file);
+				return file;
 			} catch (WebException) {
 				return "";
 			}

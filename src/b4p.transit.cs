@@ -33,9 +33,9 @@ namespace Dbasic {
 			return "";
 		}
 
-		public string __main_cmbtransit_selectionchanged(string a, string b) {
+		public string __main_cmbtransit_selectionchanged(string index, string item) {
 			for (int i = 0; i < __main_tbltr.RowCount; i++) {
-				if (__main_tbltr.Cell("name", i) == b) var__main_trrow = i;
+				if (__main_tbltr.Cell("name", i) == item) var__main_trrow = i;
 			}
 			string row = var__main_trrow.ToString(cul);
 			__main_caltransitephem(row, jdnow().ToString(cul));
@@ -44,9 +44,9 @@ namespace Dbasic {
 			return "";
 		}
 
-		public string __main_caltransitephem(string a, string b) {
-			int row = int.Parse(a, cul);
-			double jd = double.Parse(b, cul), t0 = cellvalue("t0", row), p = cellvalue("period", row);
+		public string __main_caltransitephem(string planetrow, string fromjd) {
+			int row = int.Parse(planetrow, cul);
+			double jd = double.Parse(fromjd, cul), t0 = cellvalue("t0", row), p = cellvalue("period", row);
 			setradec(row);
 			var__main_hjd = t0 + Math.Ceiling((jd - t0) / p) * p;
 			var__main_trjd = double.Parse(__main_hjd2jd(), cul);
@@ -63,8 +63,8 @@ namespace Dbasic {
 			return var__main_trjd.ToString(cul);
 		}
 
-		public string __main_caltransitephemlist(string a, string b) {
-			int row = int.Parse(a, cul), count = int.Parse(b, cul);
+		public string __main_caltransitephemlist(string planetrow, string howmany) {
+			int row = int.Parse(planetrow, cul), count = int.Parse(howmany, cul);
 			double t0 = cellvalue("t0", row), p = cellvalue("period", row), first = Math.Ceiling((jdnow() - t0) / p);
 			string zone = (var__main_zone + var__main_dst).ToString(cul);
 			__main_lstb.Items.Clear();
@@ -108,8 +108,8 @@ namespace Dbasic {
 		}
 
 		// Altitude, azimuth and air mass of var__main_ra/var__main_dec at the user's place at jd.
-		public string __main_addaltitude(string a) {
-			double lst = 280.46061837 + 360.98564736629 * (double.Parse(a, cul) - 2451545) + var__main_lon;
+		public string __main_addaltitude(string jd) {
+			double lst = 280.46061837 + 360.98564736629 * (double.Parse(jd, cul) - 2451545) + var__main_lon;
 			var__main_ha = double.Parse(__main_ang((lst - var__main_ra).ToString("R", cul)), cul);
 			double h = var__main_ha * rad, d = var__main_dec * rad, f = var__main_lat * rad;
 			var__main_alt = Math.Asin(Math.Sin(f) * Math.Sin(d) + Math.Cos(f) * Math.Cos(d) * Math.Cos(h)) / rad;
@@ -118,53 +118,53 @@ namespace Dbasic {
 			return Math.Round(var__main_alt).ToString(cul) + "/" + Math.Round(az).ToString(cul) + "/" + Math.Round(1 / Math.Sin(var__main_alt * rad), 2).ToString(cul);
 		}
 
-		public string __main_azimuth(string a, string b) {
-			double h = double.Parse(a, cul) * rad, d = double.Parse(b, cul) * rad, f = var__main_lat * rad;
+		public string __main_azimuth(string hourangle, string declination) {
+			double h = double.Parse(hourangle, cul) * rad, d = double.Parse(declination, cul) * rad, f = var__main_lat * rad;
 			return __main_atnq((-Math.Sin(h) * Math.Cos(d)).ToString("R", cul), (Math.Sin(d) * Math.Cos(f) - Math.Cos(d) * Math.Sin(f) * Math.Cos(h)).ToString("R", cul));
 		}
 
-		public string __main_parallacticangle(string a, string b) {
-			double h = double.Parse(a, cul) * rad, d = double.Parse(b, cul) * rad, f = var__main_lat * rad;
+		public string __main_parallacticangle(string hourangle, string declination) {
+			double h = double.Parse(hourangle, cul) * rad, d = double.Parse(declination, cul) * rad, f = var__main_lat * rad;
 			return __main_atnq(Math.Sin(h).ToString("R", cul), (Math.Tan(f) * Math.Cos(d) - Math.Sin(d) * Math.Cos(h)).ToString("R", cul));
 		}
 
-		public string __main_atnq(string a, string b) {
-			return __main_ang((Math.Atan2(double.Parse(a, cul), double.Parse(b, cul)) / rad).ToString("R", cul));
+		public string __main_atnq(string y, string x) {
+			return __main_ang((Math.Atan2(double.Parse(y, cul), double.Parse(x, cul)) / rad).ToString("R", cul));
 		}
 
-		public string __main_ang(string a) {
-			return ((double.Parse(a, cul) % 360 + 360) % 360).ToString("R", cul);
+		public string __main_ang(string degrees) {
+			return ((double.Parse(degrees, cul) % 360 + 360) % 360).ToString("R", cul);
 		}
 
-		public string __main_hrs(string a) {
-			return ((double.Parse(a, cul) % 24 + 24) % 24).ToString("R", cul);
+		public string __main_hrs(string hours) {
+			return ((double.Parse(hours, cul) % 24 + 24) % 24).ToString("R", cul);
 		}
 
-		public string __main_pai(string a) {
-			return (double.Parse(a, cul) * rad).ToString("R", cul);
+		public string __main_pai(string degrees) {
+			return (double.Parse(degrees, cul) * rad).ToString("R", cul);
 		}
 
-		public string __main_juliandate(string a) {
-			return (double.Parse(a, cul) / 864000000000 + 1721425.5).ToString("R", cul);
+		public string __main_juliandate(string ticks) {
+			return (double.Parse(ticks, cul) / 864000000000 + 1721425.5).ToString("R", cul);
 		}
 
-		public string __main_jddatetime(string a, string b) {
-			double minutes = Math.Round((double.Parse(a, cul) + double.Parse(b, cul) / 24 - 1721425.5) * 1440);
+		public string __main_jddatetime(string jd, string zone) {
+			double minutes = Math.Round((double.Parse(jd, cul) + double.Parse(zone, cul) / 24 - 1721425.5) * 1440);
 			return new DateTime((long)minutes * 600000000).ToString("yyyy/MM/dd HH:mm", cul);
 		}
 
-		public string __main_hours2hhmm(string a) {
-			long m = (long)Math.Round(double.Parse(__main_hrs(a), cul) * 60) % 1440;
+		public string __main_hours2hhmm(string hours) {
+			long m = (long)Math.Round(double.Parse(__main_hrs(hours), cul) * 60) % 1440;
 			return string.Format("{0:00}:{1:00}", m / 60, m % 60);
 		}
 
-		public string __main_degreetimehhmm(string a) {
-			return __main_hours2hhmm((double.Parse(a, cul) / 15).ToString("R", cul));
+		public string __main_degreetimehhmm(string degrees) {
+			return __main_hours2hhmm((double.Parse(degrees, cul) / 15).ToString("R", cul));
 		}
 
-		public string __main_min2time(string a) {
+		public string __main_min2time(string minutes) {
 			double v;
-			if (!double.TryParse(a, System.Globalization.NumberStyles.Float, cul, out v)) return "-";
+			if (!double.TryParse(minutes, System.Globalization.NumberStyles.Float, cul, out v)) return "-";
 			long m = (long)Math.Round(v);
 			return string.Format("{0}:{1:00}", m / 60, m % 60);
 		}

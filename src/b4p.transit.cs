@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 
 namespace Dbasic {
 	public partial class b4p {
@@ -145,12 +146,12 @@ namespace Dbasic {
 		}
 
 		public string __main_juliandate(string ticks) {
-			return (double.Parse(ticks, cul) / 864000000000 + 1721425.5).ToString("R", cul);
+			return (double.Parse(ticks, cul) / TimeSpan.TicksPerDay + 1721425.5).ToString("R", cul);
 		}
 
 		public string __main_jddatetime(string jd, string zone) {
 			double minutes = Math.Round((double.Parse(jd, cul) + double.Parse(zone, cul) / 24 - 1721425.5) * 1440);
-			return new DateTime((long)minutes * 600000000).ToString("yyyy/MM/dd HH:mm", cul);
+			return new DateTime((long)minutes * TimeSpan.TicksPerMinute).ToString("yyyy/MM/dd HH:mm", cul);
 		}
 
 		public string __main_hours2hhmm(string hours) {
@@ -164,7 +165,7 @@ namespace Dbasic {
 
 		public string __main_min2time(string minutes) {
 			double v;
-			if (!double.TryParse(minutes, System.Globalization.NumberStyles.Float, cul, out v)) return "-";
+			if (!double.TryParse(minutes, NumberStyles.Float, cul, out v)) return "-";
 			long m = (long)Math.Round(v);
 			return string.Format("{0}:{1:00}", m / 60, m % 60);
 		}

@@ -36,7 +36,7 @@ namespace Dbasic {
 		// degrees across 240 pixels; returns the star's angular diameter in degrees.
 		public string __main_drawview() {
 			double d = var__main_viewdist, fov = (double)__main_numexofov.Value;
-			double size = 2 * Math.Atan(var__main_starradius * 0.00465047 / d) * 180 / Math.PI;
+			double size = 2 * Math.Atan(var__main_starradius * 0.00465047 / d) / rad;
 			float px = (float)Math.Max(1, Math.Min(2000, size / fov * 240));
 			Graphics g = __main_frmview.graphics;
 			g.FillRectangle(Brushes.Black, 0, 20, 240, 225);
@@ -45,7 +45,7 @@ namespace Dbasic {
 			g.DrawString("Distance " + number(d) + " AU", var__main_font, Brushes.White, 5, 200);
 			g.DrawString("Star " + number(size) + " deg", var__main_font, Brushes.White, 5, 214);
 			g.DrawString("Sun from Earth 0.53 deg", var__main_font, Brushes.Silver, 5, 228);
-			__main_labauwide.Text = number(2 * d * Math.Tan(fov / 2 * Math.PI / 180)) + " AU";
+			__main_labauwide.Text = number(2 * d * Math.Tan(fov / 2 * rad)) + " AU";
 			__main_frmview.Refresh();
 			return size.ToString(cul);
 		}

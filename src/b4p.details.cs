@@ -34,10 +34,10 @@ namespace Dbasic {
 			Graphics g = __main_frmdetails.graphics;
 			g.FillRectangle(Brushes.Black, 0, 20, 240, 248);
 			g.DrawString(title, var__main_fontbold, Brushes.White, 5, 24);
-			Brush o = new SolidBrush(Color.FromArgb(-32768));
+			Brush orange = new SolidBrush(Color.FromArgb(-32768));
 			for (int r = 0; r < rows.Length; r += 2) {
 				g.DrawString(rows[r], var__main_font, Brushes.Silver, 5, 44 + r * 8);
-				g.DrawString(rows[r + 1], var__main_font, o, 105, 44 + r * 8);
+				g.DrawString(rows[r + 1], var__main_font, orange, 105, 44 + r * 8);
 			}
 			__main_frmdetails.Refresh();
 		}
@@ -175,10 +175,10 @@ namespace Dbasic {
 			g.DrawString(count + " planets, log scale", var__main_font, Brushes.White, 5, 24);
 			int top = 1;
 			foreach (int n in var__main_bins) top = Math.Max(top, n);
-			Brush o = new SolidBrush(Color.FromArgb(-32768));
+			Brush orange = new SolidBrush(Color.FromArgb(-32768));
 			for (int b = 0; b < 10; b++) {
 				int h = var__main_bins[b] * 170 / top;
-				g.FillRectangle(b == mine ? Brushes.Red : o, 12 + b * 22, 215 - h, 20, h);
+				g.FillRectangle(b == mine ? Brushes.Red : orange, 12 + b * 22, 215 - h, 20, h);
 			}
 			g.DrawLine(Pens.Silver, 10, 216, 232, 216);
 			if (count > 0) {

@@ -144,8 +144,8 @@ namespace Dbasic {
 				__main_frmexo.Refresh();
 				return "";
 			}
-			Brush w = Brushes.White, o = new SolidBrush(Color.FromArgb(-32768));
-			g.DrawString(__main_tbltr.Cell("name", i), var__main_fontbold, w, 5, 24);
+			Brush orange = new SolidBrush(Color.FromArgb(-32768));
+			g.DrawString(__main_tbltr.Cell("name", i), var__main_fontbold, Brushes.White, 5, 24);
 			g.DrawString((i + 1) + "/" + n, var__main_font, Brushes.Silver, 190, 26);
 			string[] rows = {
 				"Star", __main_tbltr.Cell("star", i),
@@ -157,8 +157,8 @@ namespace Dbasic {
 				"e", __main_roundvalue(__main_tbltr.Cell("ecc", i)),
 				"Discovered", __main_tbltr.Cell("year", i)};
 			for (int r = 0; r < rows.Length; r += 2) {
-				g.DrawString(rows[r], var__main_font, w, 5, 44 + r * 7);
-				g.DrawString(rows[r + 1], var__main_font, o, 90, 44 + r * 7);
+				g.DrawString(rows[r], var__main_font, Brushes.White, 5, 44 + r * 7);
+				g.DrawString(rows[r + 1], var__main_font, orange, 90, 44 + r * 7);
 			}
 			if (__main_tbltr.Cell("t0", i) != "") g.DrawString("transiting", var__main_fontbold, Brushes.Red, 165, 100);
 			// The orbit to scale in the box below the facts, the star at a focus.
@@ -166,7 +166,7 @@ namespace Dbasic {
 			if (double.IsNaN(e)) e = 0;
 			double b = a * Math.Sqrt(1 - e * e), k = Math.Min(110 / a, 45 / b);
 			float cx = 120, cy = 197;
-			g.DrawEllipse(new Pen(o), (float)(cx - a * k), (float)(cy - b * k), (float)(2 * a * k), (float)(2 * b * k));
+			g.DrawEllipse(new Pen(orange), (float)(cx - a * k), (float)(cy - b * k), (float)(2 * a * k), (float)(2 * b * k));
 			float sx = (float)(cx - a * e * k);
 			g.FillEllipse(new SolidBrush(Color.FromArgb(int.Parse(__main_getspectralcolor(__main_tbltr.Cell("sptype", i)), cul))), sx - 4, cy - 4, 8, 8);
 			g.FillEllipse(Brushes.White, (float)(cx + a * k) - 2, cy - 2, 4, 4);

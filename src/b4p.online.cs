@@ -55,14 +55,14 @@ namespace Dbasic {
 			if (image != "") __main_imgpc.Image = Image.FromStream(new MemoryStream(File.ReadAllBytes(image)));
 			Graphics g = __main_frmpcount.graphics;
 			g.FillRectangle(Brushes.Black, 0, 20, 240, 248);
-			Brush o = new SolidBrush(Color.FromArgb(-32768));
+			Brush orange = new SolidBrush(Color.FromArgb(-32768));
 			g.DrawString("Planets known now", var__main_font, Brushes.White, 10, 30);
-			g.DrawString(var__main_count, var__main_fontbold, o, 150, 30);
+			g.DrawString(var__main_count, var__main_fontbold, orange, 150, 30);
 			if (var__main_lastcount != "") {
 				g.DrawString("Last count " + var__main_lastdate, var__main_font, Brushes.White, 10, 55);
-				g.DrawString(var__main_lastcount, var__main_fontbold, o, 150, 55);
+				g.DrawString(var__main_lastcount, var__main_fontbold, orange, 150, 55);
 				g.DrawString("Difference", var__main_font, Brushes.White, 10, 80);
-				g.DrawString((int.Parse(var__main_count, cul) - int.Parse(var__main_lastcount, cul)).ToString("+0;-0;0", cul), var__main_fontbold, o, 150, 80);
+				g.DrawString((int.Parse(var__main_count, cul) - int.Parse(var__main_lastcount, cul)).ToString("+0;-0;0", cul), var__main_fontbold, orange, 150, 80);
 			}
 			__main_savecurrentcount();
 			__main_frmpcount.Show();

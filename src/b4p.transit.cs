@@ -52,11 +52,11 @@ namespace Dbasic {
 			var__main_hjd = t0 + Math.Ceiling((jd - t0) / p) * p;
 			var__main_trjd = double.Parse(__main_hjd2jd(), cul);
 			var__main_depth = Math.Pow(cellvalue("radius", row) * 0.10045 / cellvalue("sradius", row), 2);
-			string zone = (var__main_zone + var__main_dst).ToString(cul), dur = __main_tbltr.Cell("duration", row);
+			string zone = (var__main_zone + var__main_dst).ToString(cul);
 			double half = cellvalue("duration", row) / 2880;
 			string alt = __main_addaltitude(var__main_trjd.ToString(cul));
 			__main_labnext.Text = "Next Transit " + __main_jddatetime(var__main_trjd.ToString(cul), zone);
-			__main_labe.Text = "Duration " + __main_min2time(dur) + "   Depth " + number(var__main_depth * 100) + " %\n"
+			__main_labe.Text = "Duration " + __main_min2time(__main_tbltr.Cell("duration", row)) + "   Depth " + number(var__main_depth * 100) + " %\n"
 				+ "Ingress " + __main_jddatetime((var__main_trjd - half).ToString(cul), zone).Substring(11)
 				+ "   Egress " + __main_jddatetime((var__main_trjd + half).ToString(cul), zone).Substring(11) + "\n"
 				+ "Alt/Azm/Air mass " + alt + "\n"
@@ -181,8 +181,7 @@ namespace Dbasic {
 			__main_pantrdata.Visible = false;
 			Graphics g = __main_frmexotransit.graphics;
 			g.FillRectangle(Brushes.Black, 0, 20, 240, 98);
-			Pen o = new Pen(Color.FromArgb(-32768), 2);
-			g.DrawLines(o, new PointF[] {new PointF(45, 40), new PointF(107, 40), new PointF(107, 95), new PointF(169, 95), new PointF(169, 40), new PointF(232, 40)});
+			g.DrawLines(new Pen(Color.FromArgb(-32768), 2), new PointF[] {new PointF(45, 40), new PointF(107, 40), new PointF(107, 95), new PointF(169, 95), new PointF(169, 40), new PointF(232, 40)});
 			g.DrawString("1", var__main_font, Brushes.White, 5, 33);
 			g.DrawString((1 - var__main_depth).ToString("0.0000", cul), var__main_font, Brushes.White, 5, 88);
 			g.DrawString(__main_min2time(__main_tbltr.Cell("duration", var__main_trrow)), var__main_font, Brushes.White, 125, 98);
